@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PlatformDependantOverride : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+}
