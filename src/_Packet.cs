@@ -29,7 +29,7 @@ public class DifficultySelectCommandData : MultiplayerCommandData
 {
 	public Difficulty difficulty;
 	public DifficultySelectCommandData(Difficulty diff)
-		: base(Multiplayer.NetworkCommand.DifficultySelect)
+		: base(Multiplayer.NetworkCommand.DifficultySelected)
 	{
 		difficulty = diff;
 	}
@@ -54,7 +54,7 @@ public class SpecialAttackCommandData : MultiplayerCommandData
 {
 	public PlayerType attackMode;
 	public SpecialAttackCommandData(PlayerType attackMode)
-		: base(Multiplayer.NetworkCommand.SpecialAttackActivate)
+		: base(Multiplayer.NetworkCommand.Special)
 	{
 		this.attackMode = attackMode;
 	}
@@ -105,7 +105,7 @@ public class AdvantageCommandData : MultiplayerCommandData
 {
 	public PlayerType playerType;
 	public AdvantageCommandData(PlayerType attackMode)
-		: base(Multiplayer.NetworkCommand.SpecialAttackActivate)
+		: base(Multiplayer.NetworkCommand.AdvantageUpdate)
 	{
 		playerType = attackMode;
 	}

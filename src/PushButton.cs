@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// DECLARATION ONLY (issue 5 fills it).
+public class PushButton : BaseButton
+{
+    public BroadcastCollider bcoll;
+}

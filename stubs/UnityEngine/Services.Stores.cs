@@ -1,0 +1,37 @@
+// Stand-ins for the ad and billing services (not the services themselves): the ad service logs its
+// banner; the billing store answers unpaid, and keeps what it has sold for a restore.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Services
+{
+    public static class AdService
+    {
+        public static bool bannerVisible;
+
+        public static void ShowBanner() { bannerVisible = true; Debug.Log("[Ads] Banner shown"); }
+        public static void HideBanner() { bannerVisible = false; Debug.Log("[Ads] Banner hidden"); }
+        public static void ShowInterstitial() { Debug.Log("[Ads] Interstitial shown"); }
+    }
+
+    public static class BillingService
+    {
+        /// <summary>Whether a purchase is paid: false, and only a test sets it.</summary>
+        public static bool paid;
+        static readonly List<string> sold = new List<string>();
+
+        public static void Purchase(string product, Action<string, bool> answer)
+        {
+            Debug.Log("[Billing] Purchase " + product + (paid ? ": paid" : ": not paid"));
+            if (paid) sold.Add(product);
+            answer(product, paid);
+        }
+
+        public static void Restore(Action<string> restored)
+        {
+            Debug.Log("[Billing] Restore: " + sold.Count + " purchase(s)");
+            foreach (string product in sold.ToArray()) restored(product);
+        }
+    }
+}
