@@ -194,7 +194,7 @@ namespace UnityEngine
             foreach (GameObject o in Subtree(go))
             {
                 if (nowActive && o.activeInHierarchy) Wake(o);
-                else if (!nowActive && o.active)
+                else if (!nowActive && (o == go || o.active))
                 {
                     foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToArray())
                     {
