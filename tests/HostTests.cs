@@ -1,0 +1,71 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Drives the example host as a player would: typed commands, and the billing callback where a
+// purchase would have paid.
+public abstract class HostTest : EngineTest
+{
+    protected readonly StringWriter output = new StringWriter();
+
+    protected void Do(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Host.Execute(line, output);
+        }
+    }
+
+    // Boots, waits for the logo to fade in and out, and stands in the main menu.
+    protected void StartMenu()
+    {
+        Host.Start();
+        Do("wait 5");
+        Assert.Equal(ProgressManager.MenuScene, Engine.loadedScene);
+    }
+
+    protected static bool Shown(string name)
+    {
+        return Engine.Find(name) != null;
+    }
+
+    protected static T Scene<T>() where T : Object
+    {
+        return (T)Resources.FindObjectsOfTypeAll(typeof(T)).Single();
+    }
+}
+
+public class HostTests : HostTest
+{
+    [Fact]
+    public void PaidLevelIsPlayedByKeysToTheWinPopupAndSaved()
+    {
+        StartMenu();
+        Do("click PlayButton");
+        Scene<ChapterSelectMenu>().OnPaySucc("1");
+        Do("click Chapter0", "click Easy", "wait 0.1");
+        Assert.Equal(ProgressManager.LevelScenePrefix + Level.Poland, Engine.loadedScene);
+
+        // Each note's key is pressed when the note reaches its perfect moment on its path.
+        NoteEmitter emitter = NoteEmitter.Instance;
+        AudioSource music = emitter.musicAudioSource;
+        foreach (CommandData note in emitter.normalContainer.data.Where(d => d.cmd == Command.NormalNote))
+        {
+            for (int frame = 0; frame < 6000 && music.time < note.time + emitter.noteBezierTime; frame++)
+            {
+                Engine.Step();
+            }
+            Do("press Key" + note.path, "release Key" + note.path);
+        }
+        Assert.True(GameGUI.Instance.advantagePercent > 0.5f);
+
+        Do("wait 30");
+        Assert.False(music.isPlaying);
+        Assert.True(ProgressManager.Instance.GetLevelResults(Difficulty.Easy, Level.Poland).score > 0);
+        Assert.True(ProgressManager.Instance.IsSceneEnabled(Level.Austria));
+        Assert.True(GameGUI.Instance.winPopup.gameObject.activeSelf);
+        Assert.True(GameGUI.Instance.winPopup.localScale.x > 1f);
+        Assert.Empty(Engine.errors);
+    }
+}
