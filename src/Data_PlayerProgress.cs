@@ -97,7 +97,7 @@ public class LevelData
 	public bool SetScore(Difficulty difficulty, bool finished, int score, int starsCount)
 	{
 		bool result = results[(int)difficulty].score < score || finished && !results[(int)difficulty].finished;
-		results[(int)difficulty].finished = finished; 
+		results[(int)difficulty].finished |= finished; 
 		if(results[(int)difficulty].score < score)
 		{
 			results[(int)difficulty].score = score;

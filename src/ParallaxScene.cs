@@ -129,10 +129,10 @@ public class ParallaxScene : MonoBehaviour
 		orthoSize = Mathf.Clamp(orthoSize, this.sceneCameraSize.minValue, this.sceneCameraSize.maxValue);
 		float percent = (orthoSize - this.sceneCameraSize.minValue) / (this.sceneCameraSize.maxValue - this.sceneCameraSize.minValue);	
 		size = new Vector2MinMax();
-		size.minValue.x = this.sceneCameraPositionMinSize.minValue.x + (this.sceneCameraPositionMaxSize.minValue.x - this.sceneCameraPositionMinSize.minValue.x) * this.sceneCameraSizePercent;
-		size.maxValue.x = this.sceneCameraPositionMaxSize.maxValue.x - (this.sceneCameraPositionMaxSize.maxValue.x - this.sceneCameraPositionMinSize.maxValue.x) * (1.0f - this.sceneCameraSizePercent);
-		size.minValue.y = this.sceneCameraPositionMinSize.minValue.y + (this.sceneCameraPositionMaxSize.minValue.y - this.sceneCameraPositionMinSize.minValue.y) * this.sceneCameraSizePercent;
-		size.maxValue.y = this.sceneCameraPositionMaxSize.maxValue.y - (this.sceneCameraPositionMaxSize.maxValue.y - this.sceneCameraPositionMinSize.maxValue.y) * (1.0f - this.sceneCameraSizePercent);
+		size.minValue.x = this.sceneCameraPositionMinSize.minValue.x + (this.sceneCameraPositionMaxSize.minValue.x - this.sceneCameraPositionMinSize.minValue.x) * percent;
+		size.maxValue.x = this.sceneCameraPositionMaxSize.maxValue.x - (this.sceneCameraPositionMaxSize.maxValue.x - this.sceneCameraPositionMinSize.maxValue.x) * (1.0f - percent);
+		size.minValue.y = this.sceneCameraPositionMinSize.minValue.y + (this.sceneCameraPositionMaxSize.minValue.y - this.sceneCameraPositionMinSize.minValue.y) * percent;
+		size.maxValue.y = this.sceneCameraPositionMaxSize.maxValue.y - (this.sceneCameraPositionMaxSize.maxValue.y - this.sceneCameraPositionMinSize.maxValue.y) * (1.0f - percent);
 		
 		// Orthographic size is half the view height, and half the width is that times the aspect.
 		// The bounds grow by this much so they hold the whole view.

@@ -1,7 +1,6 @@
 // Stand-ins for the ad and billing services (not the services themselves): the ad service logs its
-// banner; the billing store answers unpaid, and keeps what it has sold for a restore.
+// banner; the billing store answers unpaid and has no earlier purchases to restore.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Services
@@ -19,19 +18,16 @@ namespace Services
     {
         /// <summary>Whether a purchase is paid: false, and only a test sets it.</summary>
         public static bool paid;
-        static readonly List<string> sold = new List<string>();
 
         public static void Purchase(string product, Action<string, bool> answer)
         {
             Debug.Log("[Billing] Purchase " + product + (paid ? ": paid" : ": not paid"));
-            if (paid) sold.Add(product);
             answer(product, paid);
         }
 
         public static void Restore(Action<string> restored)
         {
-            Debug.Log("[Billing] Restore: " + sold.Count + " purchase(s)");
-            foreach (string product in sold.ToArray()) restored(product);
+            Debug.Log("[Billing] Restore: no purchases");
         }
     }
 }
