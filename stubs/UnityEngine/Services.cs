@@ -108,7 +108,8 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string file = Directory.Exists(folder) ? Directory.GetFiles(folder, path + ".*", SearchOption.TopDirectoryOnly).FirstOrDefault() : null;
+            string dir = Path.Combine(folder, Path.GetDirectoryName(path));
+            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
             if (file == null) return null;
             string text = File.ReadAllText(file);
             if (systemTypeInstance == typeof(TextAsset)) return new TextAsset { text = text, name = path };
