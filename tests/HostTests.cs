@@ -47,20 +47,39 @@ public class HostTests : HostTest
         Do("click Chapter0", "click Easy", "wait 0.1");
         Assert.Equal(ProgressManager.LevelScenePrefix + Level.Poland, Engine.loadedScene);
 
-        // Each note's key is pressed when the note reaches its perfect moment on its path.
+        // Each note's keys are worked when the note reaches its perfect moment on its path.
         NoteEmitter emitter = NoteEmitter.Instance;
         AudioSource music = emitter.musicAudioSource;
-        foreach (CommandData note in emitter.normalContainer.data.Where(d => d.cmd == Command.NormalNote))
+        foreach (CommandData note in emitter.normalContainer.data.Where(d => d.cmd >= Command.NormalNote && d.cmd <= Command.DoubleNote))
         {
             for (int frame = 0; frame < 6000 && music.time < note.time + emitter.noteBezierTime; frame++)
             {
                 Engine.Step();
             }
-            Do("press Key" + note.path, "release Key" + note.path);
+            string key = "Key" + note.path;
+            switch (note.cmd)
+            {
+                case Command.LongNote:
+                    Do("press " + key);
+                    Engine.Run(note.length / 1000f);
+                    Do("release " + key);
+                    break;
+                case Command.SlideNote:
+                    Do("drag " + key + (note.slideDirection == (int)Enums.NoteSlideDirection.Left ? " -1" : " 1"));
+                    break;
+                case Command.DoubleNote:
+                    // A double note runs on an even path and the next one.
+                    string first = "Key" + (note.path & ~1), second = "Key" + ((note.path & ~1) + 1);
+                    Do("press " + first, "press " + second, "release " + first, "release " + second);
+                    break;
+                default:
+                    Do("press " + key, "release " + key);
+                    break;
+            }
         }
         Assert.True(GameGUI.Instance.advantagePercent > 0.5f);
 
-        Do("wait 30");
+        Do("wait 15");
         Assert.False(music.isPlaying);
         Assert.True(ProgressManager.Instance.GetLevelResults(Difficulty.Easy, Level.Poland).score > 0);
         Assert.True(ProgressManager.Instance.IsSceneEnabled(Level.Austria));
