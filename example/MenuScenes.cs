@@ -54,12 +54,12 @@ public static class MenuScenes
         return text;
     }
 
-    static Sprite[] Sprites(string name, int count)
+    static Sprite[] Sprites(int count, System.Func<int, string> name)
     {
         Sprite[] sprites = new Sprite[count];
         for (int i = 0; i < count; i++)
         {
-            sprites[i] = new Sprite { name = name + i };
+            sprites[i] = new Sprite { name = name(i) };
         }
         return sprites;
     }
@@ -116,7 +116,7 @@ public static class MenuScenes
         main.amazonButtons = new GameObject[0];
         main.TxtDiamond = Text("TxtDiamond", main.transform).gameObject;
         Text("Diamonds", main.transform, "M_Diamonds");
-        main.languages = Sprites("Flag", 9);
+        main.languages = Sprites(9, i => "Flag_" + "EN DE ES FR IT PL RU JP CH".Split(' ')[i]);
         main.langObject = Add<SpriteRenderer>("Flag", main.transform);
 
         ChapterSelectMenu chapters = Screen<ChapterSelectMenu>("ChapterSelectMenu", main, main);
@@ -198,7 +198,7 @@ public static class MenuScenes
         play.ContinueGameButton = Button<PushButton>("ContinueGameButton", play.transform, play, "ContinueGamePushed", "M_Continue");
         play.DifficultyMenu = difficulty.gameObject;
         ContinueIndicator indicator = Add<ContinueIndicator>("ContinueIndicator", play.transform);
-        indicator.levelSprites = Sprites("Chapter", 9);
+        indicator.levelSprites = Sprites(9, i => "Chapter_" + (Level)i);
         indicator.spriteRen = indicator.gameObject.AddComponent<SpriteRenderer>();
         indicator.difficulties = new GameObject[4];
         for (int i = 0; i < 4; i++)

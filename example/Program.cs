@@ -79,7 +79,9 @@ public static class Host
                 foreach (GameObject go in Engine.ActiveObjects())
                 {
                     SpriteText text = go.GetComponent<SpriteText>();
-                    output.WriteLine(text != null && text.Text != null ? go.name + ": " + text.Text : go.name);
+                    SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+                    string shown = text != null ? text.Text : sprite != null && sprite.sprite != null ? sprite.sprite.name : null;
+                    output.WriteLine(shown == null ? go.name : go.name + ": " + shown);
                 }
                 break;
             case "quit":
