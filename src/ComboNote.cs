@@ -1,5 +1,14 @@
-// DECLARATION ONLY (issue 7 fills it).
+// Every press on its key while it lasts scores.
 public class ComboNote : Note
 {
-    public void Use(int path, float length, float delay) { }
+    public void Use(int path, float length, float delay)
+    {
+        Begin(path, delay);
+        span = length;
+    }
+
+    protected override void Hit(int judgement)
+    {
+        Catch(judgement);
+    }
 }

@@ -1,5 +1,30 @@
-// DECLARATION ONLY (issue 7 fills it).
+// Pressed, then held for its length; let go early, the rest is missed.
 public class LongNote : Note
 {
-    public void Use(int path, float length, float delay) { }
+    float length;
+
+    public void Use(int path, float length, float delay)
+    {
+        this.length = length;
+        Begin(path, delay);
+    }
+
+    protected override void Hit(int judgement)
+    {
+        if (!caught)
+        {
+            Catch(judgement);
+            span = length;
+        }
+    }
+
+    public override void Release(int key)
+    {
+        if (!caught)
+            return;
+        if (time < PerfectTime + span)
+            Miss();
+        else
+            Free();
+    }
 }

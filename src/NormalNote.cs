@@ -1,5 +1,8 @@
-// DECLARATION ONLY (issue 7 fills it).
+// One press.
 public class NormalNote : Note
 {
-    public void Use(int path, float delay) { }
+    public void Use(int path, float delay)
+    {
+        Begin(path, delay);
+    }
 }

@@ -1,9 +1,19 @@
 using UnityEngine;
 
-// DECLARATION ONLY (issue 7 fills it).
+// The level's scorer: points go to GameGUI's total; bonusCount counts the bonus notes caught.
 public class ScoreEmitter : MonoBehaviour
 {
-    public static ScoreEmitter Instance { get { return null; } }
+    public static ScoreEmitter Instance { get; private set; }
+
     public int bonusCount;
-    public void IncreaseTotalScore(int points) { }
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    public void IncreaseTotalScore(int points)
+    {
+        GameGUI.Instance.IncreaseTotalScore(points);
+    }
 }

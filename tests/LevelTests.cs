@@ -1,0 +1,252 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// A level scene as the host loads it: chart notes released by NoteEmitter, caught on the Piano's
+// keys, scored into GameGUI.
+public class LevelTests : EngineTest
+{
+    NoteEmitter emitter;
+    GameGUI gui;
+
+    float T
+    {
+        get { return emitter.noteBezierTime; }
+    }
+
+    string Score
+    {
+        get { return gui.totalScoreSpriteText.Text; }
+    }
+
+    // Loads the level; a given chart takes the place of the scene's before the level starts.
+    void Load(params CommandData[] chart)
+    {
+        string scene = ProgressManager.LevelScenePrefix + Level.Austria;
+        Engine.RegisterScene(scene, () => LevelScene.Build(Level.Austria));
+        Engine.Load(scene);
+        emitter = UnityEngine.Object.FindObjectOfType<NoteEmitter>();
+        if (chart.Length > 0)
+            emitter.normalContainer.data = chart;
+        Engine.Step();
+        gui = GameGUI.Instance;
+    }
+
+    void RunToMusicTime(float time)
+    {
+        for (int i = 0; i < 1000 && emitter.musicAudioSource.time < time; i++)
+            Engine.Step();
+    }
+
+    static void Touch(string name, string message)
+    {
+        Engine.Find(name).SendMessage(message);
+    }
+
+    static void Press(int key)
+    {
+        Touch("Key" + key, "OnMouseDown");
+    }
+
+    static void Release(int key)
+    {
+        Touch("Key" + key, "OnMouseUp");
+    }
+
+    void Queue(int path)
+    {
+        emitter.ChangeReleaseNotePathNow(path);
+    }
+
+    static CommandData Chart(Command cmd, float time, int path)
+    {
+        return new CommandData { cmd = cmd, time = time, path = path };
+    }
+
+    [Fact]
+    public void AChartNotePressedAtItsPerfectMomentScoresAndRaisesTheAdvantage()
+    {
+        Load(Chart(Command.NormalNote, 0.5f, 3), Chart(Command.EndMusic, 9f, 0));
+        RunToMusicTime(0.5f + T - 0.2f);
+        Press(3);
+        Assert.Null(Score);
+
+        RunToMusicTime(0.5f + T);
+        Press(3);
+
+        Assert.Equal("100", Score);
+        Assert.True(gui.advantagePercent > 0.5f);
+        Assert.DoesNotContain(emitter.normalBlackNotes, n => n.InUse);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void AChartNoteLetPassIsMissedAndLowersTheAdvantage()
+    {
+        Load(Chart(Command.NormalNote, 0.5f, 2), Chart(Command.EndMusic, 9f, 0));
+        RunToMusicTime(0.5f + T + 0.2f);
+        Press(2);
+
+        Assert.Null(Score);
+        Assert.True(gui.advantagePercent < 0.5f);
+        Assert.DoesNotContain(emitter.normalWhiteNotes, n => n.InUse);
+    }
+
+    [Fact]
+    public void ALatePressScoresLessAndAnEarlyOneNothing()
+    {
+        Load();
+        Queue(0);
+        emitter.ReleaseNormalNoteNow(T + 0.07f);
+        Press(0);
+        Assert.Equal("40", Score);
+
+        Queue(0);
+        emitter.ReleaseNormalNoteNow(T - 0.2f);
+        Press(0);
+        Assert.Equal("40", Score);
+    }
+
+    [Fact]
+    public void ADoubleNoteNeedsBothKeys()
+    {
+        Load();
+        Queue(2);
+        emitter.ReleaseDoubleNoteNow(T);
+        Press(2);
+        Assert.Null(Score);
+        Press(3);
+        Assert.Equal("100", Score);
+    }
+
+    [Fact]
+    public void ALongNoteHeldToItsEndIsCaughtAndLetGoEarlyIsMissed()
+    {
+        Load();
+        Queue(0);
+        emitter.ReleaseLongNoteNow(500f, T);
+        Press(0);
+        Engine.Run(0.55f);
+        float advantage = gui.advantagePercent;
+        Release(0);
+        Assert.Equal(advantage, gui.advantagePercent);
+
+        Queue(0);
+        emitter.ReleaseLongNoteNow(500f, T);
+        Press(0);
+        Engine.Step();
+        advantage = gui.advantagePercent;
+        Release(0);
+        Assert.True(gui.advantagePercent < advantage);
+        Assert.Equal("200", Score);
+    }
+
+    [Fact]
+    public void EveryPressOnAComboNoteWhileItLastsScores()
+    {
+        Load();
+        Queue(1);
+        emitter.ReleaseComboNoteNow(500f, T);
+        for (int i = 0; i < 3; i++)
+        {
+            Press(1);
+            Release(1);
+            Engine.Run(0.1f);
+        }
+        Assert.Equal("300", Score);
+
+        Engine.Run(1f);
+        Assert.DoesNotContain(emitter.comboBlackNotes, n => n.InUse);
+        Assert.True(gui.advantagePercent > 0.5f);
+    }
+
+    [Fact]
+    public void ASlideNoteIsCaughtDraggedItsWayAndMissedLetGo()
+    {
+        Load();
+        Queue(2);
+        emitter.ReleaseSlideNoteNow((int)Enums.NoteSlideDirection.Left, T);
+        Input.mousePosition = new Vector3(100, 0);
+        Press(2);
+        Input.mousePosition = new Vector3(150, 0);
+        Touch("Key2", "OnMouseDrag");
+        Assert.Null(Score);
+        Input.mousePosition = new Vector3(60, 0);
+        Touch("Key2", "OnMouseDrag");
+        Assert.Equal("100", Score);
+
+        Queue(4);
+        emitter.ReleaseSlideNoteNow((int)Enums.NoteSlideDirection.Right, T);
+        Press(4);
+        float advantage = gui.advantagePercent;
+        Release(4);
+        Assert.True(gui.advantagePercent < advantage);
+    }
+
+    [Fact]
+    public void ABonusNoteGivesItsScoreWhenTouchedElseItGoes()
+    {
+        Load();
+        emitter.ReleaseBonusNote(new Vector3(1, 2), 500);
+        Touch("BonusNote", "OnMouseDown");
+        Assert.Equal("500", Score);
+        Assert.Equal(1, ScoreEmitter.Instance.bonusCount);
+
+        emitter.ReleaseBonusNote(new Vector3(1, 2), 500);
+        Engine.Run(T + 0.1f);
+        Assert.Null(Engine.Find("BonusNote"));
+        Assert.Equal(0.5f, gui.advantagePercent);
+    }
+
+    [Fact]
+    public void AFullPoolKeepsThePathQueuedForTheNextRelease()
+    {
+        Load();
+        for (int i = 0; i < emitter.normalWhiteNotes.Length; i++)
+        {
+            Queue(0);
+            emitter.ReleaseNormalNoteNow(T);
+        }
+        Queue(2);
+        emitter.ReleaseNormalNoteNow(T);
+        Press(2);
+        Assert.Null(Score);
+
+        Press(0);
+        Queue(4);
+        emitter.ReleaseNormalNoteNow(T);
+        Press(4);
+        Assert.Equal("100", Score);
+        Press(2);
+        Assert.Equal("200", Score);
+    }
+
+    [Fact]
+    public void APauseCommandFromTheOtherPlayerPausesTheLevel()
+    {
+        Load();
+        Engine.Run(1.5f);
+        Assert.Equal(GameGUI.GameState.Play, gui.gameState);
+
+        Multiplayer.Instance.OnNetworkCommand(MultiplayerCommandData.CreateCommand(Multiplayer.NetworkCommand.Pause));
+
+        Assert.Equal(GameGUI.GameState.Pause, gui.gameState);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(emitter.musicAudioSource.isPlaying);
+    }
+
+    [Fact]
+    public void SmoothRandomChangesLittleBetweenNearTimesAndDiffersByAxis()
+    {
+        Engine.Run(1f);
+        float get = SmoothRandom.Get(10000f);
+        Vector3 v = SmoothRandom.GetVector3(100f);
+        Engine.Step();
+        Assert.True(Math.Abs(SmoothRandom.Get(10000f) - get) < 0.05f);
+        Assert.True((SmoothRandom.GetVector3(100f) - v).magnitude < 0.05f);
+        Assert.NotEqual(v.x, v.y);
+
+        Engine.Run(3f);
+        Assert.True(Math.Abs(SmoothRandom.Get(10000f) - get) > 0.05f);
+    }
+}
