@@ -133,7 +133,6 @@ public static class LevelScene
     static GameObject Button(string name, GameGUI gui, string handler)
     {
         PushButton button = Add<PushButton>(name, gui.transform);
-        button.bcoll = button.gameObject.AddComponent<BroadcastCollider>();
         button.handlerObject = gui.gameObject;
         button.handlerName = handler;
         return button.gameObject;

@@ -19,9 +19,12 @@ public class LevelTests : EngineTest
         get { return gui.totalScoreSpriteText.Text; }
     }
 
-    // Loads the level; a given chart takes the place of the scene's before the level starts.
+    // Loads the level as the menu does; a given chart takes the place of the scene's before the
+    // level starts.
     void Load(params CommandData[] chart)
     {
+        Localization.Instance.ToString();
+        ProgressManager.Instance.SelectLevel(Level.Austria, LevelStage.Versus);
         string scene = ProgressManager.LevelScenePrefix + Level.Austria;
         Engine.RegisterScene(scene, () => LevelScene.Build(Level.Austria));
         Engine.Load(scene);
@@ -66,7 +69,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void AChartNotePressedAtItsPerfectMomentScoresAndRaisesTheAdvantage()
     {
-        Load(Chart(Command.NormalNote, 0.5f, 3), Chart(Command.EndMusic, 9f, 0));
+        Load(Chart(Command.NormalNote, 0.5f, 3), Chart(Command.EndMusic, 3f, 0));
         RunToMusicTime(0.5f + T - 0.2f);
         Press(3);
         Assert.Null(Score);
@@ -77,19 +80,25 @@ public class LevelTests : EngineTest
         Assert.Equal("100", Score);
         Assert.True(gui.advantagePercent > 0.5f);
         Assert.DoesNotContain(emitter.normalBlackNotes, n => n.InUse);
+
+        // The end of the music shows the statistics: every released note caught.
+        Engine.Run(6f);
+        Assert.Equal(Localization.current["M_Accuracy"] + " 100", gui.winAccuracy.Text);
         Assert.Empty(Engine.errors);
     }
 
     [Fact]
     public void AChartNoteLetPassIsMissedAndLowersTheAdvantage()
     {
-        Load(Chart(Command.NormalNote, 0.5f, 2), Chart(Command.EndMusic, 9f, 0));
+        Load(Chart(Command.NormalNote, 0.5f, 2), Chart(Command.EndMusic, 3f, 0));
         RunToMusicTime(0.5f + T + 0.2f);
         Press(2);
 
         Assert.Null(Score);
         Assert.True(gui.advantagePercent < 0.5f);
         Assert.DoesNotContain(emitter.normalWhiteNotes, n => n.InUse);
+        Engine.Run(6f);
+        Assert.Equal(Localization.current["M_Accuracy"] + " 0", gui.loseAccuracy.Text);
     }
 
     [Fact]
