@@ -35,6 +35,11 @@ public static class Host
     public static void Start()
     {
         MenuScenes.Register();
+        for (Level level = Level.Poland; level <= Level.Boss; level++)
+        {
+            Level chapter = level;
+            Engine.RegisterScene(ProgressManager.LevelScenePrefix + chapter, () => LevelScene.Build(chapter));
+        }
         Engine.Load("Boot");
     }
 
