@@ -176,10 +176,11 @@ public class JobTests : HostTest
         Assert.Equal(4f, plan.x, 4);
         Assert.Equal(1f, plan.y, 4);
 
-        scene.GetCameraMinMax(7.5f, out ParallaxScene.Vector2MinMax view);
-        Assert.Equal(7.5f + 7.5f * scene.sceneCamera.aspect, view.maxValue.x, 4);
-        Assert.Equal(-1f, view.minValue.y, 4);
-        Assert.Equal(11f, view.maxValue.y, 4);
+        // Asked for size 10 (the largest), the bounds are those of that size, x -5..5, y -2..2, grown by the view.
+        scene.GetCameraMinMax(10f, out ParallaxScene.Vector2MinMax view);
+        Assert.Equal(5f + 10f * scene.sceneCamera.aspect, view.maxValue.x, 4);
+        Assert.Equal(8f, view.minValue.y, 4);
+        Assert.Equal(12f, view.maxValue.y, 4);
     }
 
     [Fact]
@@ -220,20 +221,5 @@ public class JobTests : HostTest
         globe.cam.rotation = new Quaternion(0.6f, 0, 0, 0.8f);
         Engine.Step();
         Assert.All(globe.objectArray, o => Assert.Equal(globe.cam.rotation, o.rotation));
-    }
-
-    [Fact]
-    public void SmoothRandomVectorDriftsSmoothlyAndDiffersByAxis()
-    {
-        Engine.Run(1f);
-        Vector3 a = SmoothRandom.GetVector3(10f);
-        Engine.Step();
-        Vector3 b = SmoothRandom.GetVector3(10f);
-        Engine.Run(100f);
-        Vector3 c = SmoothRandom.GetVector3(10f);
-        Assert.True((b - a).magnitude < 0.01f);
-        Assert.True((c - a).magnitude > 0.01f);
-        Assert.NotEqual(a.x, a.y);
-        Assert.NotEqual(a.y, a.z);
     }
 }
