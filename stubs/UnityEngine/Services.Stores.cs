@@ -7,10 +7,8 @@ namespace Services
 {
     public static class AdService
     {
-        public static bool bannerVisible;
-
-        public static void ShowBanner() { bannerVisible = true; Debug.Log("[Ads] Banner shown"); }
-        public static void HideBanner() { bannerVisible = false; Debug.Log("[Ads] Banner hidden"); }
+        public static void ShowBanner() { Debug.Log("[Ads] Banner shown"); }
+        public static void HideBanner() { Debug.Log("[Ads] Banner hidden"); }
         public static void ShowInterstitial() { Debug.Log("[Ads] Interstitial shown"); }
     }
 

@@ -40,14 +40,12 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float frame)
         {
             frameCount++;
-            unscaledDeltaTime = frame;
             deltaTime = frame * timeScale;
             time += deltaTime;
             realtimeSinceStartup += frame;
@@ -56,7 +54,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             timeScale = 1f;
-            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0;
+            time = deltaTime = realtimeSinceStartup = 0;
         }
     }
 
