@@ -52,6 +52,17 @@ public class AnimateTests : EngineTest
         Assert.Equal(1f, Time.timeScale);
         Assert.True(emitter.musicAudioSource.isPlaying);
         Assert.InRange(emitter.musicAudioSource.time, music + 0.1f, music + 0.3f);
+
+        // Losing the app's focus stops the music at once; Escape resumes it from the same sample.
+        music = emitter.musicAudioSource.time;
+        Engine.Broadcast("OnApplicationFocus", false);
+        Assert.Equal(GameGUI.GameState.Pause, gui.gameState);
+        Assert.False(emitter.musicAudioSource.isPlaying);
+        Assert.Equal(1f, gui.pausePopup.localScale.x);
+        Input.PressKey(KeyCode.Escape);
+        Engine.Run(1f);
+        Assert.Equal(GameGUI.GameState.Play, gui.gameState);
+        Assert.InRange(emitter.musicAudioSource.time, music + 0.3f, music + 0.6f);
     }
 
     [Fact]

@@ -87,4 +87,37 @@ public class HostTests : HostTest
         Assert.True(GameGUI.Instance.winPopup.localScale.x > 1f);
         Assert.Empty(Engine.errors);
     }
+
+    [Fact]
+    public void TheEndButtonsPlayAgainOnlyWithDiamondsGoOnOrReturnToTheMenu()
+    {
+        StartMenu();
+        Do("click PlayButton");
+        Scene<ChapterSelectMenu>().OnPaySucc("1");
+        Do("click Chapter0", "click Easy", "wait 1.5");
+        NoteEmitter.Instance.CheatFinish(0.2f);
+        Do("wait 5");
+        Assert.True(GameGUI.Instance.loseChopin.activeSelf);
+        ProgressManager.Instance.SaveGameDiamond(1, true);
+        Do("click PlayAgainButton", "wait 0.5");
+        Assert.Equal(1, Loads(ProgressManager.LevelScenePrefix + Level.Poland));
+        Do("click MainMenuButton");
+        Assert.Equal(ProgressManager.MenuScene, Engine.loadedScene);
+
+        Do("click PlayButton");
+        Scene<ChapterSelectMenu>().OnPaySucc("1");
+        Do("click Chapter0", "click Easy", "wait 1.5");
+        NoteEmitter.Instance.CheatFinish(0.9f);
+        Do("wait 9", "click PlayAgainButton", "wait 1.5");
+        Assert.Equal(3, Loads(ProgressManager.LevelScenePrefix + Level.Poland));
+        NoteEmitter.Instance.CheatFinish(0.9f);
+        Do("wait 9", "click NextButton", "wait 1.5");
+        Assert.Contains("[Handheld] Movie played: Poland_Outro.mp4", Debug.lines);
+        Assert.Equal(ProgressManager.MenuScene, Engine.loadedScene);
+    }
+
+    static int Loads(string scene)
+    {
+        return Debug.lines.Count(l => l == "Loaded scene " + scene);
+    }
 }
