@@ -53,10 +53,15 @@ public class JobTests : HostTest
         Do("click ChapterSelectButton");
         Assert.Equal(Level.Austria, ChapterSelectDifficultyMenu.SelectedLevel);
         Assert.True(Shown("DifficultyMenu"));
+        for (Level level = Level.Poland; level <= Level.Boss; level++)
+        {
+            ProgressManager.Instance.SetLevelResults(Difficulty.Normal, level, true, 100, 1);
+        }
         Do("key Escape", "key Escape", "click CreditsButton");
         Assert.True(Logged("Movie played: MenuCredits_Intro"));
         Assert.Equal(2, Debug.lines.Count(l => l == "Loaded scene " + ProgressManager.MenuScene));
         Do("wait 1", "click ExitButton");
+        Assert.True(Logged("ReportProgress master") && Logged("ReportProgress minormaster") && !Logged("ReportProgress majormaster"));
         Assert.True(Logged("JavaExit"));
     }
 
@@ -138,6 +143,22 @@ public class JobTests : HostTest
         Assert.Equal(ProgressManager.LevelScenePrefix + Level.Argentina, Engine.loadedScene);
         Assert.Equal(GameMode.Campaign, pm.gameMode);
         Assert.Equal(Difficulty.Hard, pm.Difficulty);
+    }
+
+    [Fact]
+    public void MovieListEnablesWhatIsAvailablePlaysItAndReopens()
+    {
+        StartMenu();
+        ProgressManager.Instance.SetLevelResults(Difficulty.Easy, Level.Poland, true, 100, 1);
+        Do("click PlayButton", "click MovieListButton");
+        BaseButton[] movies = Scene<MovieSelectMenu>().buttonMovies;
+        Assert.Equal(new[] { true, true, true, false, true, false, false }, movies.Take(7).Select(b => b.collider.enabled));
+
+        Do("click Movie4", "wait 1");
+        Assert.True(Logged("Movie played: Austria_Intro"));
+        Assert.Equal(GameMode.Movie, ProgressManager.Instance.gameMode);
+        Assert.Equal(2, Debug.lines.Count(l => l == "Loaded scene " + ProgressManager.MenuScene));
+        Assert.True(Shown("MovieSelectMenu") && !Shown("MainMenu"));
     }
 
     [Fact]
