@@ -76,7 +76,7 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (float t = 0; t < seconds; t += frameTime) Frame();
+            Step((int)Math.Round(seconds / frameTime));
         }
 
         static void Frame()
@@ -102,7 +102,7 @@ namespace UnityEngine
             {
                 foreach (Coroutine c in b.routines.ToArray())
                 {
-                    if (Live(b) && c.Ready) c.Step(b);
+                    if (c.Ready) c.Step(b);
                 }
                 b.routines.RemoveAll(c => c.done);
             }
@@ -176,30 +176,39 @@ namespace UnityEngine
                 b.awoken = true;
                 Call(b, "Awake", null);
             }
-            if (b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnEnable", null);
+            if (b.enabled && b.gameObject.activeInHierarchy && !b.enableSent)
+            {
+                b.enableSent = true;
+                Call(b, "OnEnable", null);
+            }
+        }
+
+        // OnDisable goes only to a script that has had its OnEnable.
+        static void Disable(MonoBehaviour b)
+        {
+            if (!b.enableSent) return;
+            b.enableSent = false;
+            Call(b, "OnDisable", null);
         }
 
         internal static void Enabled(MonoBehaviour b, bool value)
         {
             if (value) Wake(b);
-            else
-            {
-                Call(b, "OnDisable", null);
-            }
+            else Disable(b);
         }
 
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
             if (building > 0) return;
-            foreach (GameObject o in Subtree(go))
+            foreach (GameObject o in Subtree(go).ToArray())
             {
                 if (nowActive && o.activeInHierarchy) Wake(o);
-                else if (!nowActive && (o == go || o.active))
+                else if (!nowActive)
                 {
                     foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToArray())
                     {
                         b.StopAllCoroutines();
-                        if (b.awoken && b.enabled) Call(b, "OnDisable", null);
+                        Disable(b);
                     }
                 }
             }
@@ -221,7 +230,7 @@ namespace UnityEngine
             {
                 foreach (GameObject o in Subtree(go).ToArray())
                 {
-                    foreach (Component c in o.components.ToArray()) DestroyComponent(c, o.activeInHierarchy);
+                    foreach (Component c in o.components.ToArray()) DestroyComponent(c);
                     o.destroyed = true;
                     objects.Remove(o);
                 }
@@ -229,18 +238,18 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                DestroyComponent(c, c.gameObject.activeInHierarchy);
+                DestroyComponent(c);
                 c.gameObject.components.Remove(c);
             }
             else obj.destroyed = true;
         }
 
-        static void DestroyComponent(Component c, bool active)
+        static void DestroyComponent(Component c)
         {
             if (c is MonoBehaviour b && b.awoken)
             {
                 b.StopAllCoroutines();
-                if (active && b.enabled) Call(b, "OnDisable", null);
+                Disable(b);
                 Call(b, "OnDestroy", null);
             }
             c.destroyed = true;
@@ -280,6 +289,7 @@ namespace UnityEngine
                     {
                         object value = f.GetValue(copy);
                         if (value is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(copy, mapped);
+                        else if (value is Delegate) f.SetValue(copy, null);
                         else if (value is Object[] arr && arr.Any(e => e != null && map.ContainsKey(e)))
                         {
                             Array copyArr = (Array)arr.Clone();

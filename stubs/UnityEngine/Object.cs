@@ -166,13 +166,13 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started;
+        internal bool awoken, started, enableSent;
         internal List<Coroutine> routines = new List<Coroutine>();
 
         internal override Component Copy()
         {
             MonoBehaviour copy = (MonoBehaviour)base.Copy();
-            copy.awoken = copy.started = false;
+            copy.awoken = copy.started = copy.enableSent = false;
             copy.routines = new List<Coroutine>();
             return copy;
         }
