@@ -80,12 +80,19 @@ public static class LevelScene
             gui.multiplierXOnArray[i].enabled = false;
         }
         gui.bonusScoreAnimationComponent = Clips(Node("BonusScore", g), "BonusScore");
-        gui.playPauseButton = Button("PauseButton", gui, "PlayPauseButtonAction").AddComponent<SpriteRenderer>();
-        gui.nextButton = Button("NextButton", gui, "NextButtonAction");
-        Button("PlayAgainButton", gui, "PlayAgainButtonAction");
-        Button("MainMenuButton", gui, "MainMenuButtonAction");
-        gui.winPopupStars = Stars("WinStar", g);
-        gui.losePopupStars = Stars("LoseStar", g);
+        gui.playPauseButton = Button("PauseButton", g, gui, "PlayPauseButtonAction").AddComponent<SpriteRenderer>();
+        // The end buttons stand in the win and lose popups, which GameGUI shows when the level ends.
+        gui.winPopup = Node("WinPopup", g, false).transform;
+        gui.losePopup = Node("LosePopup", g, false).transform;
+        gui.pausePopup = Node("PausePopup", g, false).transform;
+        gui.nextButton = Button("NextButton", gui.winPopup, gui, "NextButtonAction");
+        foreach (Transform popup in new[] { gui.winPopup, gui.losePopup })
+        {
+            Button("PlayAgainButton", popup, gui, "PlayAgainButtonAction");
+            Button("MainMenuButton", popup, gui, "MainMenuButtonAction");
+        }
+        gui.winPopupStars = Stars("WinStar", gui.winPopup);
+        gui.losePopupStars = Stars("LoseStar", gui.losePopup);
         gui.specialsEvents = new[] { Node("SpecialEvent", g).transform };
         gui.taptapCollider = Add<BroadcastCollider>("TapTap", g);
         Blank(gui);
@@ -127,15 +134,6 @@ public static class LevelScene
     static T[] Pool<T>(string name, Transform parent) where T : Note
     {
         return new[] { Add<T>(name, parent, false) };
-    }
-
-    // A push button that calls the GUI's handler by name.
-    static GameObject Button(string name, GameGUI gui, string handler)
-    {
-        PushButton button = Add<PushButton>(name, gui.transform);
-        button.handlerObject = gui.gameObject;
-        button.handlerName = handler;
-        return button.gameObject;
     }
 
     static Transform[] Stars(string name, Transform parent)

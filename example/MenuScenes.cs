@@ -22,31 +22,6 @@ public static class MenuScenes
         p.designedAudsio = p.gameObject.AddComponent<AudioSource>();
     }
 
-    // A button that a touch reaches through its BroadcastCollider, calling handler's method by name;
-    // with a localized label when id is given.
-    static T Button<T>(string name, Transform parent, Component handler, string method, string id = null) where T : BaseButton
-    {
-        GameObject go = Node(name, parent);
-        BroadcastCollider touch = go.AddComponent<BroadcastCollider>();
-        T button = go.AddComponent<T>();
-        button.handlerObject = handler == null ? null : handler.gameObject;
-        button.handlerName = method;
-        if (button is PushButton push)
-        {
-            push.bcoll = touch;
-        }
-        if (id != null)
-        {
-            go.AddComponent<SpriteText>().localizedId = id;
-        }
-        return button;
-    }
-
-    static GameObject Button(string name, Transform parent, Component handler, string method)
-    {
-        return Button<PushButton>(name, parent, handler, method).gameObject;
-    }
-
     static SpriteText Text(string name, Transform parent, string id = null)
     {
         SpriteText text = Add<SpriteText>(name, parent);

@@ -104,7 +104,10 @@ public static class Host
         GameObject target = Find(name, output);
         foreach (string message in messages)
         {
-            target?.SendMessage(message);
+            if (target)
+            {
+                target.SendMessage(message);
+            }
             Engine.Step();
         }
     }

@@ -22,6 +22,27 @@ public static class SceneKit
         return Node(name, parent, active).AddComponent<T>();
     }
 
+    // A button that a touch reaches through its BroadcastCollider, calling handler's method by name;
+    // with a localized label when id is given.
+    public static T Button<T>(string name, Transform parent, Component handler, string method, string id = null) where T : BaseButton
+    {
+        GameObject go = Node(name, parent);
+        go.AddComponent<BroadcastCollider>();
+        T button = go.AddComponent<T>();
+        button.handlerObject = handler == null ? null : handler.gameObject;
+        button.handlerName = method;
+        if (id != null)
+        {
+            go.AddComponent<SpriteText>().localizedId = id;
+        }
+        return button;
+    }
+
+    public static GameObject Button(string name, Transform parent, Component handler, string method)
+    {
+        return Button<PushButton>(name, parent, handler, method).gameObject;
+    }
+
     // Fills each public field of the component that is still null: art with a blank asset (a clip
     // one second long), an array with an empty one, an object or component with a blank child
     // (a script's child inactive, so that it never runs).
