@@ -131,7 +131,6 @@ public class ProgressManager : MonoBehaviour
 
     public SaveGameData CommitPrefs()
     {
-        SaveGameData save = new SaveGameData { IsWorking = true };
         Directory.CreateDirectory(Application.persistentDataPath);
         using (GameBinaryWriter writer = new GameBinaryWriter(File.Create(SavePath)))
         {
@@ -150,8 +149,7 @@ public class ProgressManager : MonoBehaviour
             writer.Write(gameTime);
             writer.Write(adsRemoved);
         }
-        save.IsWorking = false;
-        return save;
+        return new SaveGameData();
     }
 
     void Set<T>(ref T field, T value)

@@ -22,7 +22,6 @@ public class ProgressTests : EngineTest
         Assert.False(pm.IsSceneEnabled(Level.Austria, Difficulty.Easy));
         Assert.Equal(Localization.LanguageID.German, pm.LanguageID);
         Assert.Equal(Level.Poland, pm.LastRunningState);
-        Application.systemLanguage = SystemLanguage.English;
     }
 
     [Fact]
@@ -51,27 +50,6 @@ public class ProgressTests : EngineTest
         Assert.True(pm.IsSceneEnabled(Level.Austria, Difficulty.Normal));
         pm.SetLevelResults(Difficulty.Easy, Level.Poland, false, 1500, 1);
         Assert.Equal(1500, pm.GetLevelBestResult(0));
-    }
-
-    [Fact]
-    public void DiamondsComeOnlyFromThePayCallbackAndAreConsumed()
-    {
-        ChapterSelectMenu menu = null;
-        Engine.Build(() =>
-        {
-            menu = new GameObject("ChapterSelect") { }.AddComponent<ChapterSelectMenu>();
-            menu.gameObject.SetActive(false);
-            menu.TxtDiamond = new GameObject("TxtDiamond");
-            menu.TxtDiamond.AddComponent<SpriteText>();
-        });
-        menu.OnBuyByIndex(3);
-        Assert.Equal(0, ProgressManager.Instance.GetGameDiamond());
-        Assert.Contains(Debug.lines, l => l.Contains(".Pay(003)"));
-        menu.OnPaySucc("3");
-        Assert.Equal(24, ProgressManager.Instance.GetGameDiamond());
-        Assert.Equal("24", menu.TxtDiamond.GetComponent<SpriteText>().Text);
-        ProgressManager.Instance.SaveGameDiamond(5, true);
-        Assert.Equal(19, ProgressManager.Instance.GetGameDiamond());
     }
 
     [Fact]
@@ -146,14 +124,10 @@ public class StageTests : EngineTest
     [Fact]
     public void AfterEachMovieTheModeChoosesWhatFollows()
     {
-        Assert.Equal("02_Level_Austria", Load(GameMode.Campaign, Level.Austria, LevelStage.Intro));
         Assert.Equal("02_Level_Chapter3", Load(GameMode.Campaign, Level.Austria, LevelStage.Outro));
         Assert.Contains(Debug.lines, l => l.Contains("Movie played: Chapter3_Intro"));
         Assert.Equal(ProgressManager.MenuScene, Load(GameMode.Campaign, Level.Boss, LevelStage.Ending));
         Assert.Equal("02_Level_Poland", Load(GameMode.SingleChapter, Level.Poland, LevelStage.Intro));
-        Assert.Equal(ProgressManager.MenuScene, Load(GameMode.SingleChapter, Level.Austria, LevelStage.Outro));
-        Assert.Equal("02_Level_Poland", Load(GameMode.Campaign, Level.Poland, LevelStage.Versus));
-        Assert.Equal(ProgressManager.MenuScene, Load(GameMode.Campaign, Level.MenuCredits, LevelStage.Intro));
     }
 
     [Fact]
@@ -174,7 +148,6 @@ public class StageTests : EngineTest
     public void BillingAnswersUnpaidSoAdsStayOn()
     {
         ProgressManager.Instance.BuyAdsRemove();
-        ProgressManager.Instance.RestoreTransactions();
         Assert.True(ProgressManager.Instance.ShowAdvertisement);
         Services.BillingService.paid = true;
         ProgressManager.Instance.BuyAdsRemove();

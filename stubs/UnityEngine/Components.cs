@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -138,7 +137,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
         public float time;
         bool playing;
 

@@ -147,8 +147,6 @@ namespace UnityEngine
                 .SelectMany(o => o.components.Where(type.IsInstanceOfType)).ToList();
         }
 
-        internal static Component[] AllComponents(Type type) { return Components(type, true).ToArray(); }
-
         public static GameObject Find(string objectName)
         {
             return objects.LastOrDefault(o => o.activeInHierarchy && o.name == objectName);

@@ -30,8 +30,6 @@ namespace UnityEngine
 
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
-        public static void Destroy(Object obj) { Engine.Destroy(obj); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -62,8 +60,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true, keep;
         readonly Transform transformComponent;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {

@@ -9,11 +9,11 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer, MetroPlayerX86 }
+    public enum RuntimePlatform { WindowsPlayer, Android, MetroPlayerX86 }
 
     public enum SystemLanguage { Chinese, English, French, German, Italian, Japanese, Polish, Russian, Spanish, Unknown }
 
-    public enum KeyCode { None, Space, Escape, Return, LeftArrow, RightArrow, UpArrow, DownArrow, A, S, D, F, G, H, J, K, L }
+    public enum KeyCode { None, Space, Escape }
 
     public static class Application
     {
@@ -119,7 +119,7 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
-            Component[] found = Engine.AllComponents(type);
+            Component[] found = Engine.Components(type, true).ToArray();
             Object[] result = (Object[])Array.CreateInstance(type, found.Length);
             Array.Copy(found, result, found.Length);
             return result;
@@ -178,10 +178,8 @@ namespace UnityEngine
     {
         public class LocalUser
         {
-            public bool authenticated;
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
                 Debug.Log("[Social] Signed in");
                 callback(true);
             }
