@@ -353,5 +353,17 @@ public class LevelTests : EngineTest
         Assert.Equal("1000", gui.totalScoreSpriteText.Text);
         Assert.True(ProgressManager.Instance.AnyAttackUsedEver);
         Assert.True(gui.specialBackgroungs[0].gameObject.activeSelf);
+
+        // A double tap: two fingers down together, up, and down together again.
+        Engine.Run(3f);
+        gui.advantagePercent = 0.6f;
+        emitter.ReleaseSpecialAttack();
+        Engine.Run(0.6f);
+        foreach (string message in new[] { "OnMouseDown", "OnMouseDown", "OnMouseUp", "OnMouseUp", "OnMouseDown" })
+            Touch("TapTap", message);
+        Assert.Equal(1f, gui.specialsEvents[0].localScale.x, 3);
+        Touch("TapTap", "OnMouseDown");
+        Engine.Step();
+        Assert.Equal("2000", gui.totalScoreSpriteText.Text);
     }
 }
