@@ -2,7 +2,7 @@ using UnityEngine;
 using static SceneKit;
 
 // The scenes before the levels, built as the game's code expects them: the boot scene, the logo
-// (00_Preloader), the menu with all its screens, and the movie tester.
+// (00_Preloader), and the menu with all its screens.
 public static class MenuScenes
 {
     public static void Register()
@@ -10,7 +10,6 @@ public static class MenuScenes
         Engine.RegisterScene("Boot", () => Add<OBBDownloader>("OBBDownloader"));
         Engine.RegisterScene("00_Preloader", BuildPreloader);
         Engine.RegisterScene(ProgressManager.MenuScene, BuildMenu);
-        Engine.RegisterScene("MovieTester", () => Add<MovieTester>("MovieTester"));
     }
 
     static void BuildPreloader()

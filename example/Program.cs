@@ -72,14 +72,6 @@ public static class Host
                 Input.PressKey(Enum.Parse<KeyCode>(words[1], true));
                 Engine.Step();
                 break;
-            case "gui":
-                GUILayout.Press(words[1]);
-                Engine.Step();
-                break;
-            case "load":
-                Application.LoadLevel(words[1]);
-                Engine.Step();
-                break;
             case "show":
                 foreach (GameObject go in Engine.ActiveObjects())
                 {

@@ -165,7 +165,10 @@ public class JobTests : HostTest
     public void MovieTesterLoadsTheChosenStageInMovieMode()
     {
         StartMenu();
-        Do("load MovieTester", "wait 0.1", "gui Austria/Versus", "wait 0.1");
+        Engine.Build(() => Add<MovieTester>("MovieTester"));
+        Do("wait 0.1");
+        GUILayout.Press("Austria/Versus");
+        Do("wait 0.1");
         Assert.Equal(ProgressManager.LevelScenePrefix + Level.Austria, Engine.loadedScene);
         Assert.Equal(GameMode.Movie, ProgressManager.Instance.gameMode);
     }
