@@ -25,6 +25,12 @@ public abstract class HostTest : EngineTest
         Assert.Equal(ProgressManager.MenuScene, Engine.loadedScene);
     }
 
+    // How many times the scene has been loaded.
+    protected static int Loads(string scene)
+    {
+        return Debug.lines.Count(l => l == "Loaded scene " + scene);
+    }
+
     protected static bool Shown(string name)
     {
         return Engine.Find(name) != null;
@@ -114,10 +120,5 @@ public class HostTests : HostTest
         Do("wait 9", "click NextButton", "wait 1.5");
         Assert.Contains("[Handheld] Movie played: Poland_Outro.mp4", Debug.lines);
         Assert.Equal(ProgressManager.MenuScene, Engine.loadedScene);
-    }
-
-    static int Loads(string scene)
-    {
-        return Debug.lines.Count(l => l == "Loaded scene " + scene);
     }
 }

@@ -59,7 +59,7 @@ public class JobTests : HostTest
         }
         Do("key Escape", "key Escape", "click CreditsButton");
         Assert.True(Logged("Movie played: MenuCredits_Intro"));
-        Assert.Equal(2, Debug.lines.Count(l => l == "Loaded scene " + ProgressManager.MenuScene));
+        Assert.Equal(2, Loads(ProgressManager.MenuScene));
         Do("wait 1", "click ExitButton");
         Assert.True(Logged("ReportProgress master") && Logged("ReportProgress minormaster") && !Logged("ReportProgress majormaster"));
         Assert.True(Logged("JavaExit"));
@@ -157,7 +157,7 @@ public class JobTests : HostTest
         Do("click Movie4", "wait 1");
         Assert.True(Logged("Movie played: Austria_Intro"));
         Assert.Equal(GameMode.Movie, ProgressManager.Instance.gameMode);
-        Assert.Equal(2, Debug.lines.Count(l => l == "Loaded scene " + ProgressManager.MenuScene));
+        Assert.Equal(2, Loads(ProgressManager.MenuScene));
         Assert.True(Shown("MovieSelectMenu") && !Shown("MainMenu"));
     }
 
