@@ -51,7 +51,7 @@ namespace UnityEngine
         public float time;
         internal float length;
         internal bool playing;
-        public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
+        public float normalizedTime { set { time = value * length; } }
     }
 
     public class AnimationEvent

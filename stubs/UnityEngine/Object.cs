@@ -36,8 +36,6 @@ namespace UnityEngine
             go.transform.root.gameObject.keep = true;
         }
 
-        public static Object Instantiate(Object original) { return Engine.Instantiate(original); }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             Object copy = Engine.Instantiate(original);
@@ -117,12 +115,12 @@ namespace UnityEngine
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
 
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName)
         {
             bool received = false;
             foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToArray())
             {
-                received |= Engine.Call(b, methodName, value == null ? null : new[] { value });
+                received |= Engine.Call(b, methodName, null);
             }
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!", this);
         }
@@ -136,10 +134,9 @@ namespace UnityEngine
         public Renderer renderer { get { return gameObject.renderer; } }
         public Animation animation { get { return gameObject.animation; } }
         public Collider collider { get { return gameObject.collider; } }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
+        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 
         // A copy's own state, for Instantiate; the copy's references are mapped after.
         internal virtual Component Copy() { return (Component)ShallowCopy(); }
@@ -302,5 +299,5 @@ namespace UnityEngine
         public UnityException(string message) : base(message) { }
     }
 
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+    public enum HideFlags { NotEditable = 8, HideAndDontSave = 13 }
 }

@@ -9,11 +9,11 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsPlayer, Android, MetroPlayerX86 }
+    public enum RuntimePlatform { Android, MetroPlayerX86 }
 
-    public enum SystemLanguage { Chinese, English, French, German, Italian, Japanese, Polish, Russian, Spanish, Unknown }
+    public enum SystemLanguage { Chinese, English, French, German, Italian, Japanese, Polish, Russian, Spanish }
 
-    public enum KeyCode { None, Space, Escape }
+    public enum KeyCode { Space, Escape }
 
     public static class Application
     {
