@@ -16,6 +16,9 @@ public static class LevelScene
         NoteEmitter emitter = Add<NoteEmitter>("NoteEmitter", root);
         emitter.normalContainer = Chart(0.75f);
         emitter.hardContainer = Chart(0.5f);
+        // What a perfect run of either chart scores: its ten notes at 100 each and the attack's 1000.
+        emitter.maxScoreValue = new[] { 2000, 2000, 2000, 2000 };
+        emitter.enableBot = false;
         emitter.musicAudioSource = Add<AudioSource>("Music", root);
         CommandData[] data = emitter.normalContainer.data;
         emitter.musicAudioSource.clip = new AudioClip { name = level + "_Music", length = data[data.Length - 1].time + 1f };
@@ -98,13 +101,16 @@ public static class LevelScene
         Blank(gui);
     }
 
-    // A few notes of each kind on even and odd paths, a special event, and the end of the music
-    // once the last note has passed its key.
+    // A few notes of each kind on even and odd paths (double notes, white only, on even ones), a
+    // special event, and the end of the music once the last note has passed its key.
     static CommandDataContainer Chart(float step)
     {
         List<CommandData> data = new List<CommandData>();
         for (int i = 0; i < 10; i++)
-            data.Add(new CommandData { cmd = (Command)(1 + i % 5), time = 1f + i * step, path = i % Paths, length = 400f, slideDirection = i % 2 });
+        {
+            Command cmd = (Command)(1 + i % 5);
+            data.Add(new CommandData { cmd = cmd, time = 1f + i * step, path = cmd == Command.DoubleNote ? i % Paths & ~1 : i % Paths, length = 400f, slideDirection = i % 2 });
+        }
         data.Add(new CommandData { cmd = Command.Special, time = 1f + 10 * step });
         data.Add(new CommandData { cmd = Command.EndMusic, time = 4f + 10 * step });
         CommandDataContainer chart = ScriptableObject.CreateInstance<CommandDataContainer>();

@@ -45,7 +45,7 @@ public abstract class HostTest : EngineTest
 public class HostTests : HostTest
 {
     [Fact]
-    public void PaidLevelIsPlayedByKeysToTheWinPopupAndSaved()
+    public void APaidLevelPlayedPerfectlyByKeysWinsThreeStarsShownOnThePopupAndInTheDifficultyMenu()
     {
         StartMenu();
         Do("click PlayButton");
@@ -74,9 +74,9 @@ public class HostTests : HostTest
                     Do("drag " + key + (note.slideDirection == (int)Enums.NoteSlideDirection.Left ? " -1" : " 1"));
                     break;
                 case Command.DoubleNote:
-                    // A double note runs on an even path and the next one.
-                    string first = "Key" + (note.path & ~1), second = "Key" + ((note.path & ~1) + 1);
-                    Do("press " + first, "press " + second, "release " + first, "release " + second);
+                    // A double note runs on its even path and the next one.
+                    string second = "Key" + (note.path + 1);
+                    Do("press " + key, "press " + second, "release " + key, "release " + second);
                     break;
                 default:
                     Do("press " + key, "release " + key);
@@ -84,6 +84,9 @@ public class HostTests : HostTest
             }
         }
         Assert.True(GameGUI.Instance.advantagePercent > 0.5f);
+        // The special event, shown since before the last note, leads to the attack.
+        Do("key Space");
+        Assert.Equal("2000", GameGUI.Instance.totalScoreSpriteText.Text);
 
         Do("wait 15");
         Assert.False(music.isPlaying);
@@ -91,7 +94,12 @@ public class HostTests : HostTest
         Assert.True(ProgressManager.Instance.IsSceneEnabled(Level.Austria));
         Assert.True(GameGUI.Instance.winPopup.gameObject.activeSelf);
         Assert.True(GameGUI.Instance.winPopup.localScale.x > 1f);
+        Assert.All(GameGUI.Instance.winPopupStars, s => Assert.True(s.gameObject.activeSelf));
+        Assert.DoesNotContain(Debug.lines, l => l.Contains("Black double notes"));
         Assert.Empty(Engine.errors);
+
+        Do("click MainMenuButton", "click PlayButton", "click Chapter0");
+        Assert.All(Scene<ChapterSelectDifficultyMenu>().difficulty[0].stars, s => Assert.True(s.activeSelf));
     }
 
     [Fact]

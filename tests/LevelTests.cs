@@ -260,12 +260,11 @@ public class LevelTests : EngineTest
     }
 
     // Animate's keyframes as GameGUI runs them: the pause popup, the win sequence, the special
-    // event; the level played at a difficulty, without the bot.
+    // event; the level played at a difficulty, with the scene's bot off.
     void Play(Difficulty difficulty)
     {
         ProgressManager.Instance.Difficulty = difficulty;
         Load();
-        emitter.enableBot = false;
         Engine.Run(1.5f);
     }
 
