@@ -118,6 +118,20 @@ public class JobTests : HostTest
         Assert.Equal(ProgressManager.LevelScenePrefix + Level.Austria, Engine.loadedScene);
         Assert.Equal(GameMode.SingleChapter, pm.gameMode);
         Assert.Equal(Difficulty.Easy, pm.Difficulty);
+
+        // Normal, Hard and Chopin take 3, 5 and 7 diamonds: refused one below, started at the count.
+        pm.SetLevelResults(Difficulty.Chopin, Level.Poland, true, 100, 1);
+        foreach ((Difficulty difficulty, int cost) in new[] { (Difficulty.Normal, 3), (Difficulty.Hard, 5), (Difficulty.Chopin, 7) })
+        {
+            Engine.Load(ProgressManager.MenuScene);
+            pm.SaveGameDiamond(pm.GetGameDiamond() - cost + 1, true);
+            Do("click ChapterSelectButton", "click " + difficulty, "wait 0.5");
+            Assert.Equal(ProgressManager.MenuScene, Engine.loadedScene);
+            pm.SaveGameDiamond(1, false);
+            Do("click " + difficulty);
+            Assert.Equal(ProgressManager.LevelScenePrefix + Level.Austria, Engine.loadedScene);
+            Assert.Equal(difficulty, pm.Difficulty);
+        }
     }
 
     [Fact]
