@@ -17,8 +17,19 @@ public abstract class EngineTest : IDisposable
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Services.BillingService.paid = false;
         Application.systemLanguage = SystemLanguage.English;
-        typeof(MainMenu).GetField("firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-        typeof(Platform).GetField("current", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        SetHidden(typeof(MainMenu), "firstRun", true);
+        SetHidden(typeof(Platform), "current", null);
+        SetHidden(typeof(MovieSelectMenu), "lastPosX", 0f);
+        SetHidden(typeof(Localization), "instance", null);
+        Localization.current = null;
+        MainMenu.playingMovie = false;
+        ProgressManager.advertisementRequest = false;
+        ChapterSelectDifficultyMenu.SelectedLevel = Level.Argentina;
+    }
+
+    static void SetHidden(Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
     }
 
     public void Dispose()
