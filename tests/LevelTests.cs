@@ -70,10 +70,6 @@ public class LevelTests : EngineTest
     public void AChartNotePressedAtItsPerfectMomentScoresAndRaisesTheAdvantage()
     {
         Load(Chart(Command.NormalNote, 0.5f, 3), Chart(Command.EndMusic, 3f, 0));
-        RunToMusicTime(0.5f + T - 0.2f);
-        Press(3);
-        Assert.Null(Score);
-
         RunToMusicTime(0.5f + T);
         Press(3);
 

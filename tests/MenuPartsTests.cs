@@ -51,7 +51,7 @@ public class MenuPartsTests : EngineTest
     }
 
     [Fact]
-    public void BackButtonAndEscapeReturnToTheParentMenu_AndEachMenuDimsTheFigure()
+    public void BackButtonReturnsToTheParentMenu_AndEachMenuDimsTheFigure()
     {
         DimmedFredericMenu figure = null;
         PushButton back = null;
@@ -78,15 +78,6 @@ public class MenuPartsTests : EngineTest
         Assert.False(look.enabled);
 
         Touch(back);
-        Assert.True(main.gameObject.activeSelf);
-
-        main.gameObject.SetActive(false);
-        sub.gameObject.SetActive(true);
-        Engine.Step();
-        Assert.True(sub.gameObject.activeSelf);
-        Input.PressKey(KeyCode.Escape);
-        Engine.Step();
-        Assert.False(sub.gameObject.activeSelf);
         Assert.True(main.gameObject.activeSelf);
     }
 

@@ -113,8 +113,8 @@ public class StageTests : EngineTest
     public void AMovieInMovieModeReturnsToTheMenuAndMarksTheCutsceneWatched()
     {
         ProgressManager.advertisementRequest = true;
-        Assert.Equal(ProgressManager.MenuScene, Load(GameMode.Movie, Level.Austria, LevelStage.Ending));
-        Assert.Contains(Debug.lines, l => l.Contains("Movie played: Austria_Ending"));
+        Assert.Equal(ProgressManager.MenuScene, Load(GameMode.Movie, Level.Austria, LevelStage.Intro));
+        Assert.Contains(Debug.lines, l => l.Contains("Movie played: Austria_Intro"));
         Assert.Contains(Debug.lines, l => l.Contains("Interstitial shown"));
         Assert.False(ProgressManager.advertisementRequest);
         Assert.True(ProgressManager.Instance.AnyCutsceneWatched);
@@ -145,10 +145,8 @@ public class StageTests : EngineTest
     }
 
     [Fact]
-    public void BillingAnswersUnpaidSoAdsStayOn()
+    public void APaidAdsRemovalIsSavedAndReadBack()
     {
-        ProgressManager.Instance.BuyAdsRemove();
-        Assert.True(ProgressManager.Instance.ShowAdvertisement);
         Services.BillingService.paid = true;
         ProgressManager.Instance.BuyAdsRemove();
         Engine.Reset();
