@@ -97,6 +97,7 @@ public static class LevelScene
         gui.winPopupStars = Stars("WinStar", gui.winPopup);
         gui.losePopupStars = Stars("LoseStar", gui.losePopup);
         gui.specialsEvents = new[] { Node("SpecialEvent", g).transform };
+        gui.specialsEvents[0].localScale = new Vector3(0f, 0f, 1f);
         gui.taptapCollider = Add<BroadcastCollider>("TapTap", g);
         Blank(gui);
     }

@@ -330,6 +330,7 @@ public class LevelTests : EngineTest
     public void ASpecialEventShowsForItsDifficultysTimeThenHidesOrLeadsToAnAttack()
     {
         Play(Difficulty.Hard);
+        Assert.Equal(0f, gui.specialsEvents[0].localScale.x);
         gui.advantagePercent = 0.6f;
         emitter.ReleaseSpecialAttack();
         Engine.Run(0.6f);
