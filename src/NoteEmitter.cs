@@ -343,8 +343,8 @@ public class NoteEmitter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Takes the first pooled note not in use. If every note is in use, it returns before RemoveAt,
-	/// so the path stays at the head of the queue.
+	/// Takes the first pooled note not in use. If every note is in use, the note is dropped and
+	/// its path still leaves the queue.
 	/// </summary>
 	public void ReleaseNormalNoteNow(float delay = 0f)
 	{
@@ -363,7 +363,7 @@ public class NoteEmitter : MonoBehaviour
 						}
 						else if(i == normalBlackNotes.Length - 1)
 						{
-							return;
+							break;
 						}
 					}
 					break;
@@ -380,7 +380,7 @@ public class NoteEmitter : MonoBehaviour
 						}
 						else if(i == normalWhiteNotes.Length - 1)
 						{
-							return;
+							break;
 						}
 					}
 					
@@ -415,7 +415,7 @@ public class NoteEmitter : MonoBehaviour
 						}
 						else if(i == longBlackNotes.Length - 1)
 						{
-							return;
+							break;
 						}
 					}
 					break;
@@ -431,7 +431,7 @@ public class NoteEmitter : MonoBehaviour
 						}
 						else if(i == longWhiteNotes.Length - 1)
 						{
-							return;
+							break;
 						}
 					}
 					
@@ -466,7 +466,7 @@ public class NoteEmitter : MonoBehaviour
 						}
 						else if(i == slideBlackNote.Length - 1)
 						{
-							return;
+							break;
 						}
 					}
 					break;
@@ -483,7 +483,7 @@ public class NoteEmitter : MonoBehaviour
 						}
 						else if(i == slideWhiteNote.Length - 1)
 						{
-							return;
+							break;
 						}
 					}
 					
@@ -517,7 +517,7 @@ public class NoteEmitter : MonoBehaviour
 					}
 					else if(i == comboBlackNotes.Length - 1)
 					{
-						return;
+						break;
 					}
 				}
 				break;
@@ -534,7 +534,7 @@ public class NoteEmitter : MonoBehaviour
 					}
 					else if(i == comboWhiteNotes.Length - 1)
 					{
-						return;
+						break;
 					}
 				}
 				
@@ -575,7 +575,7 @@ public class NoteEmitter : MonoBehaviour
 					}
 					else if(i == doubleWhiteNotes.Length - 1)
 					{
-						return;
+						break;
 					}
 				}
 				break;
@@ -592,7 +592,7 @@ public class NoteEmitter : MonoBehaviour
 					}
 					else if(i == doubleWhiteNotes.Length - 1)
 					{
-						return;
+						break;
 					}
 				}
 				

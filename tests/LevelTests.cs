@@ -204,7 +204,7 @@ public class LevelTests : EngineTest
     }
 
     [Fact]
-    public void AFullPoolKeepsThePathQueuedForTheNextRelease()
+    public void AFullPoolDropsTheNoteAndTheNextReleaseTakesItsOwnPath()
     {
         Load();
         for (int i = 0; i < emitter.normalWhiteNotes.Length; i++)
@@ -214,15 +214,11 @@ public class LevelTests : EngineTest
         }
         Queue(2);
         emitter.ReleaseNormalNoteNow(T);
-        Press(2);
-        Assert.Null(Score);
 
         Press(0);
         Queue(4);
         emitter.ReleaseNormalNoteNow(T);
         Press(4);
-        Assert.Equal("100", Score);
-        Press(2);
         Assert.Equal("200", Score);
     }
 
