@@ -819,7 +819,7 @@ public partial class GameGUI : MonoBehaviour
             );
         }
 
-        CheckPostWonAchievements(advantagePercent >= 0.5f);
+        CheckPostWonAchievements(advantagePercent > 0.5f);
 
         gameState = GameState.End;
 

@@ -32,7 +32,7 @@ public class Menu : MonoBehaviour {
 		{
 			Debug.Log("IS MULTI " + ProgressManager.Instance.IsMultiplayer+" ... "+(msg == null?"NULL":msg));
 		}
-		if (message == null)
+		if (msg == null)
 		{
 			msg = "M_MP_DISCONNECTED";
 		}

@@ -113,7 +113,7 @@ public class MovieSlider : MonoBehaviour
                         if(Mathf.Abs(inertia) < 0.1f) { steps = 0.0f; }
                         else if(Mathf.Approximately(steps, 0.0f))
                         {
-                            if(actualPageIndex - Mathf.Sign(inertia) >= 0 ||
+                            if(actualPageIndex - Mathf.Sign(inertia) >= 0 &&
                                actualPageIndex - Mathf.Sign(inertia) <  pageCount)
                             {
                                 steps = Mathf.Sign(inertia);
