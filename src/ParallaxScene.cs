@@ -11,7 +11,7 @@ public class ParallaxScene : MonoBehaviour
 	[Serializable]
 	public class Plan
 	{
-		public Transform transfigure;
+		public Transform transform;
 		public Vector2 minPosition;
 		public Vector2 maxPosition;
 	}
@@ -51,9 +51,9 @@ public class ParallaxScene : MonoBehaviour
 	public List<Plan> planList;
 	
 	public Camera sceneCamera;
-	public Transform sceneCameraTransfigure;
+	public Transform sceneCameraTransform;
 
-	public Transform sceneTransfigure;
+	public Transform sceneTransform;
 
 	public FloatMinMax sceneCameraSize;
 	public Vector2MinMax sceneCameraPositionMinSize;
@@ -85,7 +85,7 @@ public class ParallaxScene : MonoBehaviour
 		// In play mode this always runs; otherwise only when clampSceneCamera is set.
 		if (!Application.isPlaying && !clampSceneCamera) return;
 
-		this.sceneCameraLPosition = this.sceneCameraTransfigure.localPosition;
+		this.sceneCameraLPosition = this.sceneCameraTransform.localPosition;
 
 		this.sceneCamera.orthographicSize = Mathf.Clamp(this.sceneCamera.orthographicSize, this.sceneCameraSize.minValue, this.sceneCameraSize.maxValue);
 		// 0 at the minimum size and 1 at the maximum; with sizes 5 to 10, a size of 7.5 gives 0.5.
@@ -100,7 +100,7 @@ public class ParallaxScene : MonoBehaviour
 		this.sceneCameraPositionCurrentSize.maxValue.y = this.sceneCameraPositionMaxSize.maxValue.y - (this.sceneCameraPositionMaxSize.maxValue.y - this.sceneCameraPositionMinSize.maxValue.y) * (1.0f - this.sceneCameraSizePercent);
 		this.sceneCameraLPosition.x = Mathf.Clamp(this.sceneCameraLPosition.x, this.sceneCameraPositionCurrentSize.minValue.x, this.sceneCameraPositionCurrentSize.maxValue.x);
 		this.sceneCameraLPosition.y = Mathf.Clamp(this.sceneCameraLPosition.y, this.sceneCameraPositionCurrentSize.minValue.y, this.sceneCameraPositionCurrentSize.maxValue.y);
-		this.sceneCameraTransfigure.localPosition = this.sceneCameraLPosition;
+		this.sceneCameraTransform.localPosition = this.sceneCameraLPosition;
 	}
 	
 	public void ClampScenePlansValues()
@@ -115,12 +115,12 @@ public class ParallaxScene : MonoBehaviour
 
 		for (int i = 0; i < this.planList.Count; i++)
 		{
-			this.scenePlanLPosition = this.planList[i].transfigure.localPosition;
+			this.scenePlanLPosition = this.planList[i].transform.localPosition;
 
 			// A plan with x from 0 to 4 at camera percent 0.25 sits at x 1.
 			this.scenePlanLPosition.x = this.planList[i].minPosition.x + (this.planList[i].maxPosition.x - this.planList[i].minPosition.x) * this.sceneCameraPositionAndSizePercent.x;
 			this.scenePlanLPosition.y = this.planList[i].minPosition.y + (this.planList[i].maxPosition.y - this.planList[i].minPosition.y) * this.sceneCameraPositionAndSizePercent.y;
-			this.planList[i].transfigure.localPosition = this.scenePlanLPosition;
+			this.planList[i].transform.localPosition = this.scenePlanLPosition;
 		}
 	}
 

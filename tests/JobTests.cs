@@ -196,7 +196,7 @@ public class JobTests : HostTest
             scene = Add<ParallaxScene>("Parallax");
             scene.gameObject.AddComponent<Animation>();
             scene.sceneCamera = Add<Camera>("Camera", scene.transform);
-            scene.sceneCameraTransfigure = scene.sceneCamera.transform;
+            scene.sceneCameraTransform = scene.sceneCamera.transform;
             scene.sceneCamera.orthographicSize = 7.5f;
             scene.sceneCamera.transform.localPosition = new Vector3(100, 0);
             scene.sceneCameraSize = new ParallaxScene.FloatMinMax { minValue = 5, maxValue = 10 };
@@ -204,13 +204,13 @@ public class JobTests : HostTest
             scene.sceneCameraPositionMaxSize = new ParallaxScene.Vector2MinMax { minValue = new Vector2(-5, -2), maxValue = new Vector2(5, 2) };
             scene.planList = new System.Collections.Generic.List<ParallaxScene.Plan>
             {
-                new ParallaxScene.Plan { transfigure = Node("Plan").transform, minPosition = new Vector2(0, 0), maxPosition = new Vector2(4, 2) }
+                new ParallaxScene.Plan { transform = Node("Plan").transform, minPosition = new Vector2(0, 0), maxPosition = new Vector2(4, 2) }
             };
         });
         Engine.Step();
         // At size 7.5 (half way) the bounds are x -7.5..7.5, y -3.5..3.5.
-        Assert.Equal(new Vector2(7.5f, 0), (Vector2)scene.sceneCameraTransfigure.localPosition);
-        Vector3 plan = scene.planList[0].transfigure.localPosition;
+        Assert.Equal(new Vector2(7.5f, 0), (Vector2)scene.sceneCameraTransform.localPosition);
+        Vector3 plan = scene.planList[0].transform.localPosition;
         Assert.Equal(4f, plan.x, 4);
         Assert.Equal(1f, plan.y, 4);
 
