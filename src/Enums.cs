@@ -1,7 +1,7 @@
 // The game's enumerations, in the order the code relies on (see each comment).
 
 // The nine chapters in play order (Poland is the prologue, Boss the last), then the menu stages.
-// MovieSelectMenu's (index - 1) / 2 and MainMenu's ">= 9" rest on this order.
+// MovieSelectMenu's (index - 1) / 2 and ProgressManager.ChapterCount rest on this order.
 public enum Level
 {
     Poland,

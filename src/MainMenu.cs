@@ -111,19 +111,19 @@ public class MainMenu : Menu
 		}
 		else
 		{
-			if (ProgressManager.Instance.GetFinishedLevel(Difficulty.Easy) >= 9)
+			if (ProgressManager.Instance.GetFinishedLevel(Difficulty.Easy) >= ProgressManager.ChapterCount)
 			{
 				Platform.Current.SetAchievement(AchievementID.minormaster, 100.0f);
 			}
-			if (ProgressManager.Instance.GetFinishedLevel(Difficulty.Normal) >= 9)
+			if (ProgressManager.Instance.GetFinishedLevel(Difficulty.Normal) >= ProgressManager.ChapterCount)
 			{
 				Platform.Current.SetAchievement(AchievementID.master, 100.0f);
 			}
-			if (ProgressManager.Instance.GetFinishedLevel(Difficulty.Hard) >= 9)
+			if (ProgressManager.Instance.GetFinishedLevel(Difficulty.Hard) >= ProgressManager.ChapterCount)
 			{
 				Platform.Current.SetAchievement(AchievementID.majormaster, 100.0f);
 			}
-			if (ProgressManager.Instance.GetFinishedLevel(Difficulty.Chopin) >= 9)
+			if (ProgressManager.Instance.GetFinishedLevel(Difficulty.Chopin) >= ProgressManager.ChapterCount)
 			{
 				Platform.Current.SetAchievement(AchievementID.chopin, 100.0f);
 			}
@@ -142,7 +142,7 @@ public class MainMenu : Menu
 	{
 		for (int i = 0; i < ProgressManager.Instance.GetFinishedLevel(); i++)
 		{
-			Platform.Current.ReportScore((LeaderboardID)(((int)LeaderboardID.prologue) + (int)i), ProgressManager.Instance.GetLevelBestResult(i));
+			Platform.Current.ReportScore((LeaderboardID)(((int)LeaderboardID.prologue) + i), ProgressManager.Instance.GetLevelBestResult(i));
 		}
 		ProgressManager.Instance.ReportBestCampaignScore();
 	}

@@ -38,7 +38,7 @@ public class MovieSelectMenu : Menu
 		else
 		{
 			level = (Level)((index - 1) / 2);
-			stage = (LevelStage)((index & 1) == 0 ? LevelStage.Intro : LevelStage.Ending);
+			stage = (index & 1) == 0 ? LevelStage.Intro : LevelStage.Ending;
 			if (level == Level.Poland)
 				stage = LevelStage.Intro;
 		}
@@ -59,7 +59,7 @@ public class MovieSelectMenu : Menu
 		for (int i = 1; i < buttonMovies.Length; i++)
 		{
 			Level lev = (Level)((i - 1) / 2);
-			LevelStage stage = (LevelStage)((i & 1) == 0 ? LevelStage.Intro : LevelStage.Ending);
+			LevelStage stage = (i & 1) == 0 ? LevelStage.Intro : LevelStage.Ending;
 			if (lev == Level.Poland)
 				stage = LevelStage.Intro;
 			buttonMovies[i].EnableButton(ProgressManager.Instance.GetMovieAvailability(lev, stage));

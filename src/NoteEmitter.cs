@@ -328,12 +328,9 @@ public class NoteEmitter : MonoBehaviour
 	// Get the note color of this path
 	public NoteColor GetReleaseNoteColor(int path)
 	{
-		// Even paths give enum value 1 and odd paths 0 (path 4 gives 1, path 3 gives 0).
+		// Even paths are white and odd paths black (path 4 is white, path 3 black).
 		// UpdateNotes sends odd paths through the black cursor.
-		int v = (path & 1) == 0 ? 1 : 0;
-		
-		NoteColor color = (NoteColor)v;
-		return color;
+		return (path & 1) == 0 ? NoteColor.White : NoteColor.Black;
 	}
 		
 

@@ -14,7 +14,7 @@ public class ProgressManager : MonoBehaviour
     const string SaveFileName = "progress.sav";
     const string RemoveAdsProduct = "remove_ads";
     const string FullVersionProduct = "full_version";
-    const int ChapterCount = 9;
+    public const int ChapterCount = 9;
 
     static ProgressManager instance;
 
