@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 using static SceneKit;
 
-// One test a job of PLAN.md that the other issues' tests leave: each through the scenes as the host
+// One test a feature of the game that the other tests leave: each through the scenes as the host
 // builds them, or a small scene of the script's own.
-public class JobTests : HostTest
+public class FeatureTests : HostTest
 {
     static bool Logged(string part)
     {
