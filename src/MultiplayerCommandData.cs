@@ -197,6 +197,6 @@ public class ChapterSelectCommandData : MultiplayerCommandData {
 		public override void ReadFromBytes(byte[] data)
 		{
 			base.ReadFromBytes(data);
-			this.difficulty = (int)data[1];
+			this.difficulty = data[1];
 		}
 	}
